@@ -368,7 +368,7 @@ namespace BossCaptureMod
                             }
                         }
 
-                        string talkLine = LanguageCollect.Instance.GetMenuName(8100);
+                        string talkLine = LanguageCollect.Instance.GetMenuName(8099);
                         yield return RunCoroutine(talkCtrl, "TalkShort", targetTroop.Character.id, talkLine, true);
 
                         SoundController.Instance.PlaySound("Effect/UI/join");
