@@ -26,7 +26,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> live = new List<GameObject>();
         private readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
-        public bool activeSelf { get; private set; } = true;
 
         public GameObject(string name)
         {
@@ -34,7 +33,7 @@ namespace UnityEngine
             live.Add(this);
         }
 
-        public void SetActive(bool value) { activeSelf = value; }
+        public void SetActive(bool value) { }
 
         /// <summary>Makes the component, links it to this object and calls its Awake.</summary>
         public T AddComponent<T>() where T : Component, new()
