@@ -35,7 +35,7 @@ Character clone = Informations.Instance.GetCharacter(cloneID);
 Console.WriteLine("Roster: " + string.Join(", ", PlayData.Instance.characters));
 Console.WriteLine($"Clone {clone.id}: {LanguageCollect.Instance.GetMenuName(clone.name)}, type {clone.type}, level {clone.level}, exp {clone.exp}, melee {clone.melee}, shoot {clone.shoot}, reaction {clone.reaction}, leadship {clone.leadship}, maneuver {clone.maneuver}");
 
-/// <summary>The game's and the loader's steps, as the example and the tests take them.</summary>
+/// <summary>The game's steps, as the example and the tests take them.</summary>
 public static class Host
 {
     /// <summary>The game starts: its singletons, with a menu table of the lines shown here.</summary>
@@ -63,7 +63,7 @@ public static class Host
     public static Character Pilot(int id, int type, int name, int level)
     {
         Character pilot = new Character { id = id, type = type, name = name, level = level, melee = 50, shoot = 52, reaction = 44, leadship = 40, maneuver = 38 };
-        Informations.Instance.GetCharacter(id);
+        Informations.Instance.GetCharacter(id); // creates the table on first use
         Informations.Instance.characterTable[id - 1] = pilot;
         if (type == 1) Informations.Instance.SetCustom(id, new Custom { id = id });
         return pilot;
@@ -85,7 +85,7 @@ public static class Host
         return state;
     }
 
-    /// <summary>The results screen, with one entry a seized unit, runs its IShowSeizeEnd.</summary>
+    /// <summary>The results screen, with one entry per seized unit, runs its IShowSeizeEnd.</summary>
     public static BattleEndUIController ResultsScreen(BattleController battle)
     {
         BattleEndUIController ui = new GameObject("BattleEnd").AddComponent<BattleEndUIController>();
