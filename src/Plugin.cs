@@ -285,25 +285,25 @@ namespace BossCaptureMod
             // Clears the state's selecting flag before the sequence plays.
             stateTraverse.Field("selecting").SetValue(false);
 
-            Traverse bPropertyTraverse = Traverse.Create(battleController);
-            Point selectPoint = bPropertyTraverse.Field("selectPoint").GetValue<Point>();
-            object tile = bPropertyTraverse.Method("GetTile", new object[] { selectPoint }).GetValue();
+            Traverse battleTraverse = Traverse.Create(battleController);
+            Point selectPoint = battleTraverse.Field("selectPoint").GetValue<Point>();
+            object tile = battleTraverse.Method("GetTile", new object[] { selectPoint }).GetValue();
             Group targetGroup = Traverse.Create(tile).Field("group").GetValue<Group>();
-            Group actGroup = bPropertyTraverse.Field("actGroup").GetValue<Group>();
+            Group actGroup = battleTraverse.Field("actGroup").GetValue<Group>();
             
             // The answer field read above is used as the index of the chosen troop inside the
             // target group.
             Troop targetTroop = targetGroup.Troops[troopIndex];
             
-            int catchRate = bPropertyTraverse.Method("GetCatcheRate", new object[] { actGroup, targetGroup, troopIndex }).GetValue<int>();
+            int catchRate = battleTraverse.Method("GetCatcheRate", new object[] { actGroup, targetGroup, troopIndex }).GetValue<int>();
             
             Character actCharacter = actGroup.Troops[0].Character;
             string targetName = targetTroop.Name;
             string targetOriginalName = LanguageCollect.Instance.GetMenuName(targetTroop.Character.name);
 
-            MonoBehaviour talkCtrl = bPropertyTraverse.Field("talkCtrl").GetValue<MonoBehaviour>();
-            MonoBehaviour getEXPCtrl = bPropertyTraverse.Field("getEXPCtrl").GetValue<MonoBehaviour>();
-            MonoBehaviour levelUpCtrl = bPropertyTraverse.Field("levelUpCtrl").GetValue<MonoBehaviour>();
+            MonoBehaviour talkCtrl = battleTraverse.Field("talkCtrl").GetValue<MonoBehaviour>();
+            MonoBehaviour getEXPCtrl = battleTraverse.Field("getEXPCtrl").GetValue<MonoBehaviour>();
+            MonoBehaviour levelUpCtrl = battleTraverse.Field("levelUpCtrl").GetValue<MonoBehaviour>();
 
             // The capture succeeds when the random roll is below the rate. For example, a rate of
             // 40 succeeds on rolls 0 through 39.
@@ -315,7 +315,7 @@ namespace BossCaptureMod
                 int oldLevel = actGroup.Troops[0].Character.level;
                 int oldUnitLevel = actGroup.Troops[0].unit.Level;
 
-                bPropertyTraverse.Method("GetExp", new object[] { actGroup.Troops[0], targetTroop.DestroyExp }).GetValue();
+                battleTraverse.Method("GetExp", new object[] { actGroup.Troops[0], targetTroop.DestroyExp }).GetValue();
 
                 // Pilots with id 200 or less take the cloning path, and all other pilots take the
                 // game's ordinary recruit path.
@@ -400,7 +400,7 @@ namespace BossCaptureMod
                 {
                     // The EXP panel is shown only when GetExp actually raised the actor's exp.
                     GameObject getEXPGo = Traverse.Create(getEXPCtrl).Property("gameObject").GetValue<GameObject>();
-                    bPropertyTraverse.Method("PanelIn", new object[] { getEXPGo }).GetValue();
+                    battleTraverse.Method("PanelIn", new object[] { getEXPGo }).GetValue();
                     yield return new WaitForSeconds(0.1f);
                     yield return RunCoroutine(getEXPCtrl, "IGetEXPShow", actGroup, new List<int> { oldExp }, new List<int> { oldLevel }, 0);
                 }
@@ -408,7 +408,7 @@ namespace BossCaptureMod
                 // The panel-out call runs whether or not the EXP panel was shown.
                 yield return new WaitForSeconds(0.8f);
                 GameObject getEXPGoOut = Traverse.Create(getEXPCtrl).Property("gameObject").GetValue<GameObject>();
-                bPropertyTraverse.Method("PanelOutRight", new object[] { getEXPGoOut }).GetValue();
+                battleTraverse.Method("PanelOutRight", new object[] { getEXPGoOut }).GetValue();
 
                 // CheckLevelUp runs first, so the level difference reflects any levels gained from
                 // this capture's exp.
@@ -420,7 +420,7 @@ namespace BossCaptureMod
                 if (oldLevelDiff > 0 || unitLevelDiff > 0)
                 {
                     GameObject levelUpGo = Traverse.Create(levelUpCtrl).Property("gameObject").GetValue<GameObject>();
-                    bPropertyTraverse.Method("PanelIn", new object[] { levelUpGo }).GetValue();
+                    battleTraverse.Method("PanelIn", new object[] { levelUpGo }).GetValue();
                     Traverse.Create(levelUpCtrl).Method("CheckLevelUp", new object[] { actGroup.Troops[0], oldLevelDiff, unitLevelDiff }).GetValue();
                     yield return new WaitForSeconds(0.2f);
                     
@@ -430,7 +430,7 @@ namespace BossCaptureMod
                     stateTraverse.Field("levelUpCheck").SetValue(true);
                     yield return new WaitUntil(() => !stateTraverse.Field("levelUpCheck").GetValue<bool>());
                     
-                    bPropertyTraverse.Method("PanelOutRight", new object[] { levelUpGo }).GetValue();
+                    battleTraverse.Method("PanelOutRight", new object[] { levelUpGo }).GetValue();
                     battleController.tipBack.SetActive(false);
                     yield return RunCoroutine(battleController, "ShowDirect", actGroup);
                     yield return new WaitForSeconds(0.2f);
@@ -446,7 +446,7 @@ namespace BossCaptureMod
 
                 SoundController.Instance.PlaySound("Effect/UI/fail");
                 yield return RunCoroutine(battleController, "ITextAnim", targetGroup, troopIndex, LanguageCollect.Instance.GetMenuName(2514), false); 
-                bPropertyTraverse.Method("RemoveBuff", new object[] { targetTroop, 4 }).GetValue();
+                battleTraverse.Method("RemoveBuff", new object[] { targetTroop, 4 }).GetValue();
                 yield return RunCoroutine(battleController, "IChangeMO", targetGroup, troopIndex, 1, 10);
                 
                 // The message uses the target's menu name taken before the attempt, unlike the
@@ -463,8 +463,8 @@ namespace BossCaptureMod
             if (!battleController.BattleEnd)
             {
                 // ActionOver is skipped when the acting group has no troops left.
-                if (actGroup.Troops.Count > 0) bPropertyTraverse.Method("ActionOver", new object[] { actGroup }).GetValue();
-                bPropertyTraverse.Method("TempClear").GetValue();
+                if (actGroup.Troops.Count > 0) battleTraverse.Method("ActionOver", new object[] { actGroup }).GetValue();
+                battleTraverse.Method("TempClear").GetValue();
                 // ChangeState is generic, so it is found by reflection and closed over the
                 // BattlePlayerTurnState type found by name.
                 System.Reflection.MethodInfo changeStateMethod = battleController.GetType().GetMethod("ChangeState", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
