@@ -328,8 +328,8 @@ namespace BossCaptureMod
                         // removal animation, then goes on without cloning or adding to seizeUnits.
                         // A roll of 50, for example, picks entry 2437.
                         int roll = PlayData.Instance.GetRandom();
-                        string esDialogue = roll < 33 ? LanguageCollect.Instance.GetMenuName(2436) : (roll >= 66 ? LanguageCollect.Instance.GetMenuName(2438) : LanguageCollect.Instance.GetMenuName(2437));
-                        yield return RunCoroutine(talkCtrl, "TalkShort", targetTroop.Character.id, esDialogue, true);
+                        string alreadyCapturedLine = roll < 33 ? LanguageCollect.Instance.GetMenuName(2436) : (roll >= 66 ? LanguageCollect.Instance.GetMenuName(2438) : LanguageCollect.Instance.GetMenuName(2437));
+                        yield return RunCoroutine(talkCtrl, "TalkShort", targetTroop.Character.id, alreadyCapturedLine, true);
 
                         yield return RunCoroutine(battleController, "ITextAnim", targetGroup, troopIndex, LanguageCollect.Instance.GetMenuName(2515), false); 
                         yield return RunCoroutine(battleController, "ITroopDeadShow", targetGroup, troopIndex);
@@ -414,14 +414,14 @@ namespace BossCaptureMod
                 // this capture's exp.
                 actGroup.Troops[0].Character.CheckLevelUp();
                 // For example, a level of 14 against an old level of 12 gives a difference of 2.
-                int oldLevelDiff = actGroup.Troops[0].Character.level - oldLevel;
+                int levelDiff = actGroup.Troops[0].Character.level - oldLevel;
                 int unitLevelDiff = actGroup.Troops[0].unit.Level - oldUnitLevel;
                 
-                if (oldLevelDiff > 0 || unitLevelDiff > 0)
+                if (levelDiff > 0 || unitLevelDiff > 0)
                 {
                     GameObject levelUpGo = Traverse.Create(levelUpCtrl).Property("gameObject").GetValue<GameObject>();
                     battleTraverse.Method("PanelIn", new object[] { levelUpGo }).GetValue();
-                    Traverse.Create(levelUpCtrl).Method("CheckLevelUp", new object[] { actGroup.Troops[0], oldLevelDiff, unitLevelDiff }).GetValue();
+                    Traverse.Create(levelUpCtrl).Method("CheckLevelUp", new object[] { actGroup.Troops[0], levelDiff, unitLevelDiff }).GetValue();
                     yield return new WaitForSeconds(0.2f);
                     
                     battleController.ShowTip(78);
@@ -538,7 +538,7 @@ namespace BossCaptureMod
 
                         __instance.characterDataCtrl.Show(cloneID);
                         
-                        string caName = LanguageCollect.Instance.GetMenuName(cloneChar.name);
+                        string cloneName = LanguageCollect.Instance.GetMenuName(cloneChar.name);
                         // The title entry is offset by the clone's type. Type 1, for example,
                         // reads menu entry 213.
                         string titleName = LanguageCollect.Instance.GetMenuName(212 + cloneChar.type);
@@ -551,7 +551,7 @@ namespace BossCaptureMod
 
                         yield return new WaitForSeconds(0.3f);
                         
-                        __instance.noticeText.text = titleName + " <color=#ffa500ff>" + caName + "</color> " + LanguageCollect.Instance.GetMenuName(2504);
+                        __instance.noticeText.text = titleName + " <color=#ffa500ff>" + cloneName + "</color> " + LanguageCollect.Instance.GetMenuName(2504);
                         
                         yield return new WaitForSeconds(0.5f);
                         // Waits until player 0 presses MouseLeft or UISubmit before hiding this
