@@ -368,8 +368,7 @@ namespace BossCaptureMod
                             }
                         }
 
-                        string talkLine = LanguageCollect.Instance.GetMenuName(8099);
-                        yield return RunCoroutine(talkCtrl, "TalkShort", targetTroop.Character.id, talkLine, true);
+                        yield return RunCoroutine(talkCtrl, "TalkShort", targetTroop.Character.id, LanguageCollect.Instance.GetMenuName(8099), true);
 
                         SoundController.Instance.PlaySound("Effect/UI/join");
                         yield return RunCoroutine(battleController, "ITextAnim", targetGroup, troopIndex, LanguageCollect.Instance.GetMenuName(2513), true);
@@ -467,10 +466,10 @@ namespace BossCaptureMod
                 battleTraverse.Method("TempClear").GetValue();
                 // ChangeState is generic, so it is found by reflection and closed over the
                 // BattlePlayerTurnState type found by name.
-                System.Reflection.MethodInfo changeStateMethod = battleController.GetType().GetMethod("ChangeState", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                MethodInfo changeStateMethod = battleController.GetType().GetMethod("ChangeState", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (changeStateMethod != null)
                 {
-                     System.Type turnStateType = AccessTools.TypeByName("BattlePlayerTurnState");
+                     Type turnStateType = AccessTools.TypeByName("BattlePlayerTurnState");
                      changeStateMethod.MakeGenericMethod(turnStateType).Invoke(battleController, null);
                 }
             }
